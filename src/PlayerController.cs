@@ -265,8 +265,8 @@ public class PlayerController : MonoBehaviour {
         camFeverParticles.SetActive(false);
         fever = false;
         txPerfectCount = 2;
-        // FindObjectOfType reaches only one puck; any other puck keeps its particles and tag.
-        FindObjectOfType<PuckObject>().FinishFever();
+        foreach (PuckObject puck in FindObjectsOfType<PuckObject>())
+            puck.FinishFever();
         feverTime = 10;
     }
 }

@@ -400,9 +400,7 @@ public class Preferences : MonoBehaviour {
         PlayerPrefs.SetInt("_callFocus", _callFocus);
         PlayerPrefs.SetString("_getUserName", _getUserName);
         PlayerPrefs.SetString("_profile", _profilePhoto);
-        // FBID is always written as the constant "2", not _fbId, so a value set through FBID is
-        // not kept after a restart.
-        PlayerPrefs.SetString("_fbID","2");
+        PlayerPrefs.SetString("_fbID", _fbId);
         PlayerPrefs.Save();
     }
 

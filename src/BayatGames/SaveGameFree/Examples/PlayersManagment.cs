@@ -64,11 +64,11 @@ namespace BayatGames.SaveGameFree.Examples
         }
 
         /// <summary>
-        /// Adds buttons whose CheckUnlockPlayer reads 0 as locked; it never clears the list first,
-        /// so repeated opening of the window adds duplicates.
+        /// Lists the buttons whose CheckUnlockPlayer reads 0 as locked, anew on each call.
         /// </summary>
         void CollectLockPlayers()
         {
+            buttons.Clear();
             for (int i = 0; i < playersButtons.Length; i++)
             {
                 if(playersButtons[i].GetComponent<CheckUnlockPlayer>().checkValue == 0)
