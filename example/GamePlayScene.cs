@@ -12,7 +12,7 @@ using UnityEngine.UI;
 /// </summary>
 public static class GamePlayScene
 {
-    public static readonly string[] Characters = { "Alex", "Boris", "Chris" };
+    static readonly string[] Characters = { "Alex", "Boris", "Chris" };
     const int Zones = 2;
     static GameObject puckPrefab;
 
@@ -127,7 +127,7 @@ public static class GamePlayScene
     public static PuckObject LaunchedPuck() =>
         Object.FindObjectsOfType<PuckObject>().LastOrDefault(p => !p.transform.parent || !p.transform.parent.GetComponent<PlayerController>());
 
-    /// <summary>The launched puck enters the named trigger; the player passes a GoalChanger. False when neither is there.</summary>
+    /// <summary>The launched puck enters the named trigger; the player passes a GoalChanger. False when the trigger or the mover is missing.</summary>
     public static bool Enter(string name)
     {
         var trigger = GameObject.Find(name)?.GetComponent<Collider>();

@@ -97,8 +97,9 @@ namespace UnityEngine
                 for (var type = c.GetType(); type != typeof(Component); type = type.BaseType)
                     foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
-                        if (f.GetValue(c) is Object o && map.TryGetValue(o, out var to)) f.SetValue(c, to);
-                        if (f.GetValue(c) is Object[] array)
+                        var value = f.GetValue(c);
+                        if (value is Object o && map.TryGetValue(o, out var to)) f.SetValue(c, to);
+                        else if (value is Object[] array)
                         {
                             array = (Object[])array.Clone();
                             for (int i = 0; i < array.Length; i++)
