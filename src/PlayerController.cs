@@ -99,11 +99,11 @@ public class PlayerController : MonoBehaviour {
         // Killing first stops a hit swing or idle tween from fighting this one over the same
         // transform.
         stick.transform.DOKill();
-        stick.transform.DOLocalMoveX(-simpleMovementAmount, t / 2f - 0.05f).OnComplete(() =>
+        stick.transform.DOLocalMoveX(-simpleMovementAmount, t / 2f - 0.05f).SetId("SimpleMovement").OnComplete(() =>
         {
-            stick.transform.DOLocalMoveX(simpleMovementAmount, t / 2f - 0.05f).SetEase(Ease.OutQuart).OnComplete(() =>
+            stick.transform.DOLocalMoveX(simpleMovementAmount, t / 2f - 0.05f).SetEase(Ease.OutQuart).SetId("SimpleMovement").OnComplete(() =>
             {
-                stick.transform.DOKill();
+                DOTween.Kill("SimpleMovement");
             });
         });
     }
@@ -113,10 +113,10 @@ public class PlayerController : MonoBehaviour {
         if (hitNow)
             return;
         // Ignored while a hit is in progress so an idle animation never cancels the swing.
-        stick.transform.DOKill();
-        stick.transform.DORotate(new Vector3(30, -20, 0), t / 2f, RotateMode.Fast).SetEase(Ease.Linear).OnComplete(() =>
+        DOTween.Kill("SimpleRotate");
+        stick.transform.DORotate(new Vector3(30, -20, 0), t / 2f, RotateMode.Fast).SetEase(Ease.Linear).SetId("SimpleRotate").OnComplete(() =>
         {
-            stick.transform.DORotate(new Vector3(30, 20, 0), t / 2f, RotateMode.Fast);
+            stick.transform.DORotate(new Vector3(30, 20, 0), t / 2f, RotateMode.Fast).SetId("SimpleRotate");
         });
 
     }

@@ -1,6 +1,7 @@
 // Stand-in for DOTween (DG.Tweening): a small working replacement with the calls the game makes.
 // Tweens move their target on the engine's frame clock; a zero or negative duration sets the end
-// value at once; OnComplete runs when a tween ends; DOKill stops a target's tweens without it.
+// value at once; OnComplete runs when a tween ends; DOKill stops a target's tweens without it,
+// DOTween.Kill those of a target or of an id that SetId gave.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -20,6 +21,7 @@ namespace DG.Tweening
         float elapsed;
         Ease ease;
         Action complete;
+        object id;
 
         static Tweener() => Engine.Ticked += Update;
 
@@ -34,8 +36,9 @@ namespace DG.Tweening
 
         public Tweener SetEase(Ease ease) { this.ease = ease; return this; }
         public Tweener OnComplete(Action action) { complete = action; return this; }
+        public Tweener SetId(object id) { this.id = id; return this; }
 
-        internal static void Kill(Transform target) => running.RemoveAll(t => t.target == target);
+        internal static void Kill(object targetOrId) => running.RemoveAll(t => ReferenceEquals(t.target, targetOrId) || Equals(t.id, targetOrId));
 
         static void Update(float dt)
         {
@@ -51,6 +54,11 @@ namespace DG.Tweening
                 t.complete?.Invoke();
             }
         }
+    }
+
+    public static class DOTween
+    {
+        public static void Kill(object targetOrId) => Tweener.Kill(targetOrId);
     }
 
     public static class ShortcutExtensions

@@ -85,8 +85,11 @@ public class GameTests
         Engine.Run(0.3f);
         Assert.True(player.transform.position.z > z);
         Assert.NotEqual(stick, player.stick.transform.rotation);
+        Assert.True(player.stick.transform.localPosition.x < 0);
         Assert.NotEqual(x, puck.transform.localPosition.x);
         Assert.Equal(player.puckPosition.localPosition.z, puck.transform.localPosition.z, 3);
+        Engine.Run(0.7f);
+        Assert.Equal((player.simpleMovementAmount, 0.296f), (player.stick.transform.localPosition.x, MathF.Round(player.stick.transform.forward.x, 3)));
     }
 
     [Fact]
