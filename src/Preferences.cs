@@ -58,13 +58,13 @@ public class Preferences : MonoBehaviour {
         }
     }
 
-    private int _highScrore;
+    private int _highScore;
     public int HighScore
     {
-        get { return _highScrore; }
+        get { return _highScore; }
         set
         {
-            _highScrore = value;
+            _highScore = value;
             Save();
         }
     }
@@ -342,7 +342,7 @@ public class Preferences : MonoBehaviour {
         _score = PlayerPrefs.GetInt("Score", 0);
         _level = PlayerPrefs.GetInt("Level", 1);
         _targetGoals = PlayerPrefs.GetFloat("_targetGoals", 0f);
-        _highScrore = PlayerPrefs.GetInt("HighScore", 0);
+        _highScore = PlayerPrefs.GetInt("HighScore", 0);
         _currentGoals = PlayerPrefs.GetInt("_currentGoals", 0);
         _saveValues = PlayerPrefs.GetInt("SaveValues", 0);
         _playerNo = PlayerPrefs.GetInt("PlayerNo", 0);
@@ -378,7 +378,7 @@ public class Preferences : MonoBehaviour {
         PlayerPrefs.SetInt("Score", _score);
         PlayerPrefs.SetInt("Level", _level);
         PlayerPrefs.SetFloat("_targetGoals", _targetGoals);
-        PlayerPrefs.SetInt("HighScore", _highScrore);
+        PlayerPrefs.SetInt("HighScore", _highScore);
         PlayerPrefs.SetInt("_currentGoals", _currentGoals);
         PlayerPrefs.SetInt("SaveValues", _saveValues);
         PlayerPrefs.SetInt("PlayerNo", _playerNo);

@@ -19,7 +19,7 @@ public class PuckObject : MonoBehaviour {
     private ParticleSystem particles;
     private GameManager GM;
     private SoundsManager soundManager;
-    private TapticPlugin.SampleUI htpickEffect;
+    private TapticPlugin.SampleUI tapticEffect;
     private float force = 1200;
     private bool perfect = true;
     private bool point;
@@ -39,7 +39,7 @@ public class PuckObject : MonoBehaviour {
         left = GameObject.Find("_left").transform;
         GM = GameObject.FindGameObjectWithTag("GM").GetComponent<GameManager>();
         soundManager = GM.soundManager;
-        htpickEffect = GM.htpickEffect;
+        tapticEffect = GM.htpickEffect;
         zooningValue = GM.zooningValue;
         particles = goalEffects[zooningValue];
 
@@ -144,7 +144,7 @@ public class PuckObject : MonoBehaviour {
                 {                    
                     StartCoroutine(DestroyBody(other.gameObject));
                 }
-                htpickEffect.OnNotificationClick(2);
+                tapticEffect.OnNotificationClick(2);
                 break;
         }
     }
@@ -177,7 +177,7 @@ public class PuckObject : MonoBehaviour {
 
         if (collision.gameObject.tag == "GameOver" && gameObject.tag == "Puck")
         {
-            htpickEffect.OnNotificationClick(1);
+            tapticEffect.OnNotificationClick(1);
             // The 0.3 s wait lets a goal trigger arriving just after the collision set point
             // first, so a scored puck survives.
             Invoke("CheckIfGoal",0.3f);

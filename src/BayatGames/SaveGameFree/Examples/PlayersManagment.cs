@@ -25,7 +25,7 @@ namespace BayatGames.SaveGameFree.Examples
         public Sprite[] upperSprites;
         public Sprite[] lowerSprites;
 
-        int zooningVlue;
+        int zooningValue;
         public Text txtScore;
 
         int countButton;
@@ -47,11 +47,11 @@ namespace BayatGames.SaveGameFree.Examples
 
             // ZooningValue indexes the sprite arrays directly, so it must stay below the length of
             // both arrays.
-            zooningVlue = Preferences.Instance.ZooningValue;
+            zooningValue = Preferences.Instance.ZooningValue;
 
             unlcokScore.text = (Preferences.Instance.PlayerUnlockScore).ToString();
-            upperImage.sprite = upperSprites[zooningVlue];
-            lowerImage.sprite = lowerSprites[zooningVlue];
+            upperImage.sprite = upperSprites[zooningValue];
+            lowerImage.sprite = lowerSprites[zooningValue];
             txtScore.text = (Preferences.Instance.Score).ToString();
         }
 
