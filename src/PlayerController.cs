@@ -50,7 +50,7 @@ public class PlayerController : MonoBehaviour {
 
     private void Start()
     {
-        IntantiatePuck();
+        InstantiatePuck();
         SimpleMovement(0.95f);
         SimpleRotate(0.95f);
         AnimateObject(0.95f);
@@ -173,9 +173,9 @@ public class PlayerController : MonoBehaviour {
             {
                 stick.transform.DORotate(new Vector3(30, 0, 0), hitSpeed);
                 hitNow = false;
-                // Respawn is delayed half a second after the swing; IntantiatePuck also refuses
+                // Respawn is delayed half a second after the swing; InstantiatePuck also refuses
                 // while a puck is still held.
-                Invoke("IntantiatePuck", 0.5f);
+                Invoke("InstantiatePuck", 0.5f);
             });
 
 
@@ -196,7 +196,7 @@ public class PlayerController : MonoBehaviour {
             {
                 stick.transform.DORotate(new Vector3(30, 0, 0), hitSpeed);
                 hitNow = false;
-                Invoke("IntantiatePuck", 0.5f);
+                Invoke("InstantiatePuck", 0.5f);
             });
         });
     }
@@ -213,7 +213,7 @@ public class PlayerController : MonoBehaviour {
         }
     }
 
-    public void IntantiatePuck()
+    public void InstantiatePuck()
     {
         // At most one held puck at a time, and spawning can be switched off through instanitate.
         if (!instanitate || newPuckObject)
