@@ -152,8 +152,7 @@ namespace BayatGames.SaveGameFree.Examples
                     HideOrActiveButton();
                     Preferences.Instance.Score = Preferences.Instance.Score - Preferences.Instance.PlayerUnlockScore;
                     // Each unlock raises the price by 300: 300, 600, 900 from the default.
-                    int a = Preferences.Instance.PlayerUnlockScore + 300;
-                    Preferences.Instance.PlayerUnlockScore = a;
+                    Preferences.Instance.PlayerUnlockScore = Preferences.Instance.PlayerUnlockScore + 300;
                     txtScore.text = (Preferences.Instance.Score).ToString();
                     unlcokScore.text = (Preferences.Instance.PlayerUnlockScore).ToString();
                 }
